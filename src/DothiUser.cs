@@ -1,0 +1,10 @@
+namespace Obsalin
+{
+    public class DothiUser
+    {
+        public DothiUser data { get; set; }
+        public DothiUser()
+        {
+        }
+    }
+}
