@@ -1,5 +1,4 @@
 using Obsalin;
-using SunnyUI;
 
 namespace Obsalin
 {

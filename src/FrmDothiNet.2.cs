@@ -4,6 +4,8 @@ using Microsoft.CSharp.RuntimeBinder;
 
 using Newtonsoft.Json;
 
+using Obsalin.Shared;
+
 using Sunny.UI;
 
 using System;
@@ -16,8 +18,6 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 
 using WebView2.DevTools.Dom;
-
-using Z.ExtensionMethods;
 
 using static Module1;
 
@@ -76,7 +76,7 @@ namespace Obsalin
                         lead.Phone = await phoneElement[0].EvaluateFunctionAsync<string>("(node) => node.innerText", phoneElement[0]);
                         if (lead.Phone.StartsWith(SERT("\uF74D", 1383135101))) lead.Phone = lead.Phone.Substring(1);
                         lead.Phone = Regex.Replace(lead.Phone, @"[^\d]", "");
-                        lead.Phone = lead.Phone.FormatPhone(Session.Cfg.PhoneFormat, Session.Cfg.FilterPhoneInitial);
+                        lead.Phone = lead.Phone.FormatPhone(Session.Config.PhoneFormat, Session.Config.FilterPhoneInitial);
                     }
                     step = 8;
                     //scrape phone2
@@ -86,7 +86,7 @@ namespace Obsalin
                         lead.Phone2 = await phone2Element[0].EvaluateFunctionAsync<string>("(node) => node.innerText", phone2Element[0]);
                         if (lead.Phone2.StartsWith(SERT("볲", 890485954))) lead.Phone2 = lead.Phone2.Substring(1);
                         lead.Phone2 = Regex.Replace(lead.Phone2, SERT("ᄻᄔᅌᄛᄻᅌ", 1343164775), "");
-                        lead.Phone2 = lead.Phone2.FormatPhone(Session.Cfg.PhoneFormat, Session.Cfg.FilterPhoneInitial);
+                        lead.Phone2 = lead.Phone2.FormatPhone(Session.Config.PhoneFormat, Session.Config.FilterPhoneInitial);
                     }
                     //scrape address
                     var addressElement = await business.XPathAsync(SERT("靐靑靑霜霥霊霛霆霊靖靗靃静陮覵霟非霝霖覷静霣靑靑靐靐靑霘霑霒霒霑霉霗霐霙靓霍霗霜霒霗霐霙靄靄霊霚", 2141493118));
@@ -152,12 +152,12 @@ namespace Obsalin
                         if (!Session.IsProcessing) return;
                     }
                     step = 15;
-                    int delay = new RandomGenerator().RandomNumber(Session.Cfg.IntervalDetailMin, Session.Cfg.IntervalDetailMax);
+                    int delay = new RandomGenerator().RandomNumber(Session.Config.IntervalDetailMin, Session.Config.IntervalDetailMax);
                     ShowWaiting(delay);
                     await Task.Delay(delay * 1000);
                 }
                 step = 16;
-                StopScrape();
+                RefreshRunState();
                 timerSaveSetting.Enabled = false;
                 Session.LastProcess = SERT("", 1024637834);
                 Session.LastUpdate = DateTime.Now;

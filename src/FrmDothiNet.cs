@@ -212,8 +212,8 @@ namespace Obsalin
                             AddLog($"{tr.Link} {atr_url.Href}", "Hyperlink", false);
                             AddLog($"{tr.Title} {title}", "Title", false);
                             AddLog($"{tr.Location} {address}");
-                            AddLog($"{title}\r\n{address}\r\n{Category}", "Description", false);
-                            AddLog($"{string.Format(tr.TimeAgo, time_ago)}, {string.Format(tr.Floor, builtprice)}, {string.Format(tr.Size, landprice)}, {title}\r\n{address}\r\n{Category}", "Content", false);
+                            AddLog($"{title}\r\n{address}\r\n{Category.Text}", "Description", false);
+                            AddLog($"{string.Format(tr.TimeAgo, time_ago)}, {string.Format(tr.Floor, builtprice)}, {string.Format(tr.Size, landprice)}, {title}\r\n{address}\r\n{Category.Text}", "Content", false);
                             AddLog($"{string.Format(tr.Diverted, PublishDate)}", "Date", false);
                             AddLog($"{string.Format(tr.ViewsCount, View)}", "View", false);
                             AddLog($"{string.Format(tr.SinglesCount, Peruses)}", "Detail", false);
@@ -241,7 +241,7 @@ namespace Obsalin
                                                 Title = title,
                                                 Description = "",
                                                 Content = time_ago,
-                                                Category = Category,
+                                                Category = Category.Text,
                                                 PublishDate = PublishDate,
                                                 View = View,
                                                 Detail = Peruses,
@@ -286,7 +286,7 @@ namespace Obsalin
                                                 Title = title,
                                                 Description = "",
                                                 Content = time_ago,
-                                                Category = Category,
+                                                Category = Category.Text,
                                                 PublishDate = PublishDate,
                                                 View = View,
                                                 Detail = Peruses,
@@ -358,7 +358,7 @@ namespace Obsalin
             }
         }
 
-        public async void GetDetail()
+        public async void GetListingDetail()
         {
             var tr = BaseConfig<FormTranslations>.Current;
             var ListResult = Result;

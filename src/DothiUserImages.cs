@@ -1,0 +1,10 @@
+namespace Obsalin
+{
+    public class DothiUserImages
+    {
+    }
+
+    public class DothiShowroomAddress
+    {
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the Sunny.UI control library, which is not served here: each type is a plain
+// Windows Forms control, with only the members this program calls.
+using System.Windows.Forms;
+
+namespace Sunny.UI
+{
+    public class UIForm : Form
+    {
+        public void ShowSuccessDialog(string message, bool showMask) => MessageBox.Show(this, message, Text);
+    }
+
+    // A dialog with OK and Cancel buttons at the bottom that close it with that result.
+    public class UIEditForm : UIForm
+    {
+        protected UISymbolButton btnOK = new UISymbolButton { Text = "OK", DialogResult = DialogResult.OK };
+        protected UISymbolButton btnCancel = new UISymbolButton { Text = "Cancel", DialogResult = DialogResult.Cancel };
+
+        public UIEditForm()
+        {
+            var bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 40, FlowDirection = FlowDirection.RightToLeft };
+            bar.Controls.AddRange(new Control[] { btnCancel, btnOK });
+            Controls.Add(bar);
+            AcceptButton = btnOK;
+            CancelButton = btnCancel;
+        }
+    }
+
+    public class UITabControl : TabControl { }
+    public class UITextBox : TextBox { }
+    public class UILabel : Label { }
+    public class UISymbolButton : Button { }
+    public class UICheckBox : CheckBox { }
+    public class UIComboBox : ComboBox { }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Obsalin;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DothiNet.Tests
+{
+    // Starts the program's windows the way Program does, and reads their controls.
+    static class Ui
+    {
+        public static FrmMenu Start(AppSession session)
+        {
+            File.Delete(Program.SessionFile(session.Code));
+            return Start(session.Code, session);
+        }
+
+        // Saves nothing first: the program loads the session saved under that code.
+        public static FrmMenu Start(string code, AppSession unsaved = null)
+        {
+            var menu = new FrmMenu(unsaved ?? Program.LoadSession(code));
+            menu.Show();
+            Pump(() => menu.Tool.Visible);
+            return menu;
+        }
+
+        public static AppSession NewSession() => new AppSession("test-" + Guid.NewGuid().ToString("N"), "Test", new AppSettings());
+
+        public static T Get<T>(object form, string name)
+        {
+            for (var type = form.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null) return (T)field.GetValue(form);
+            }
+            throw new MissingFieldException(form.GetType().Name, name);
+        }
+
+        // Runs the message loop until the condition holds; fails after the timeout.
+        public static void Pump(Func<bool> until, int timeout = 20000)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!until())
+            {
+                Assert.True(clock.ElapsedMilliseconds < timeout, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        public static void Click(object form, string button) => Get<Button>(form, button).PerformClick();
+    }
+}
