@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -51,6 +52,27 @@ namespace DothiNet.Tests
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
+        }
+
+        // The task's result, with the message loop running meanwhile (its continuations run on the UI thread).
+        public static T Wait<T>(System.Threading.Tasks.Task<T> task)
+        {
+            Pump(() => task.IsCompleted);
+            return task.Result;
+        }
+
+        // Runs the action on the dialog of that type once it shows (a modal dialog blocks the caller).
+        public static void WhenShown<T>(Action<T> action) where T : Form
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+                if (form == null) return;
+                timer.Dispose();
+                action(form);
+            };
+            timer.Start();
         }
 
         public static void Click(object form, string button) => Get<Button>(form, button).PerformClick();
