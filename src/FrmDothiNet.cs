@@ -231,6 +231,8 @@ namespace Obsalin
                                     if (img != null && images_after_adjust) img = img.ExportToFrame();
                                     lock (ListResult.Items)
                                     {
+                                        // Checked again under the lock: the two workers both pass the check above before either counts.
+                                        if (Counter > int.Parse(LimitResults.Text.Trim())) return;
                                         ListResult.Items.Add(new Manina.Windows.Forms.ImageListViewItem(img == null ? null : (img.Clone() as Image))
                                         {
                                             Tag = new ListViewItems
@@ -258,8 +260,8 @@ namespace Obsalin
                                                 ContactPhone = contact_phone,
                                             }
                                         }) ;
+                                        Counter++;
                                     }
-                                    Counter++;
                                 }
                                 else
                                 {
@@ -276,6 +278,7 @@ namespace Obsalin
                                 {
                                     lock (ListResult.Items)
                                     {
+                                        if (Counter > int.Parse(LimitResults.Text.Trim())) return;
                                         ListResult.Items.Add(new Manina.Windows.Forms.ImageListViewItem(null)
                                         {
                                             Tag = new ListViewItems
@@ -303,8 +306,8 @@ namespace Obsalin
                                                 ContactPhone = contact_phone,
                                             }
                                         });
+                                        Counter++;
                                     }
-                                    Counter++;
                                 }
                                 else
                                 {

@@ -24,7 +24,8 @@ namespace Obsalin
             var log = new Log { Time = DateTime.Now, Tool = tool, Message = message, Category = category, Detail = detail };
             lock (Datas) Datas.Add(log);
             if (addToDebug) App.Debug(message, category);
-            MethodInvoker show = () => EnsureVisible(Items.Add(new ListViewItem(new[] { log.Time.ToString("HH:mm:ss"), category, message })).Index);
+            // Locked: before its handle exists the view is shown to from the calling thread.
+            MethodInvoker show = () => { lock (Items) EnsureVisible(Items.Add(new ListViewItem(new[] { log.Time.ToString("HH:mm:ss"), category, message })).Index); };
             if (IsHandleCreated) BeginInvoke(show);
             else show();
         }
