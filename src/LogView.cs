@@ -24,7 +24,7 @@ namespace Obsalin
             var log = new Log { Time = DateTime.Now, Tool = tool, Message = message, Category = category, Detail = detail };
             lock (Datas) Datas.Add(log);
             if (addToDebug) App.Debug(message, category);
-            // Locked: before its handle exists the view is shown to from the calling thread.
+            // Locked: until its handle exists, rows are added on the calling thread, which may be any.
             MethodInvoker show = () => { lock (Items) EnsureVisible(Items.Add(new ListViewItem(new[] { log.Time.ToString("HH:mm:ss"), category, message })).Index); };
             if (IsHandleCreated) BeginInvoke(show);
             else show();
