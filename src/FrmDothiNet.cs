@@ -124,7 +124,7 @@ namespace Obsalin
 
             var Doc = CallBack_GetHTML.ParseHTML();
             var arr = Doc.All.Filter(e => e.HasAttr("data-qa", "srp-cards")).FirstOrDefault();
-            var datas = arr.Filter(e => e.HasAttr("data-page-views")).FirstOrDefault();
+            var datas = arr?.Filter(e => e.HasAttr("data-page-views")).FirstOrDefault();
 
             if (datas != null)
             {
@@ -149,6 +149,7 @@ namespace Obsalin
                 int total_data = items.Count;
                 AddLog($"{string.Format(tr.LoadingDataOnPage, total_data)} {ListResult.Page}.");
                 int number = 1;
+                int limit_results = int.Parse(LimitResults.Text.Trim()); bool load_images = IsLoadImages.Checked; string category = Category.Text;
                 await Task.Run(() =>
                 {
                     Parallel.ForEach(items, new ParallelOptions { MaxDegreeOfParallelism = 2 }, item =>
@@ -162,13 +163,13 @@ namespace Obsalin
                             if (atr_url == null) goto Next;
 
                             if (ListResult.CheckCancel()) return;
-                            if (Counter > int.Parse(LimitResults.Text.Trim())) return;
+                            if (Counter > limit_results) return;
 
                             var images = item.Filter(e => e.IsImage).FirstOrDefault();
                             if (images == null) goto Next;
                             var src = images.GetAttribute("src").Trim();
 
-                            if (ListResult.ContainsAll(src, atr_url.Href)) { number++; AddLog($"{string.Format(tr.LoadedData, number - 1, total_data)} {src}."); goto Next; }
+                            if (ListResult.ContainsAll(src, atr_url.Href)) { AddLog($"{string.Format(tr.LoadedData, number, total_data)} {src}."); goto Next; }
 
                             string time_ago = atr.Filter(e => e.ClassName.Contains("flex items-center justify-start gap-x-0.5 text-color-subdued truncate css-1guryzr")).FirstOrDefault().TextContent.Trim();
                             string address = atr.Filter(e => e.HasAttr("data-qa", "srp-core-cards-address")).FirstOrDefault().TextContent.Trim();
@@ -186,7 +187,7 @@ namespace Obsalin
                             string landprice = ""; string builtprice = "";
                             foreach (var fix in item.Filter(e => e.ClassName.Contains("flex items-center flex-shrink w-full css-bhpa2m")))
                             {
-                                if (fix.TextContent.Trim().Contains("LT")) landprice = fix.TextContent.Replace("LT", "").Trim();
+                                if (fix.TextContent.Trim().Contains("LT") && !fix.TextContent.Contains("BLT")) landprice = fix.TextContent.Replace("LT", "").Trim();
                                 if (fix.TextContent.Trim().Contains("BLT")) builtprice = fix.TextContent.Replace("BLT", "").Trim();
                             }
 
@@ -212,8 +213,8 @@ namespace Obsalin
                             AddLog($"{tr.Link} {atr_url.Href}", "Hyperlink", false);
                             AddLog($"{tr.Title} {title}", "Title", false);
                             AddLog($"{tr.Location} {address}");
-                            AddLog($"{title}\r\n{address}\r\n{Category.Text}", "Description", false);
-                            AddLog($"{string.Format(tr.TimeAgo, time_ago)}, {string.Format(tr.Floor, builtprice)}, {string.Format(tr.Size, landprice)}, {title}\r\n{address}\r\n{Category.Text}", "Content", false);
+                            AddLog($"{title}\r\n{address}\r\n{category}", "Description", false);
+                            AddLog($"{string.Format(tr.TimeAgo, time_ago)}, {string.Format(tr.Floor, builtprice)}, {string.Format(tr.Size, landprice)}, {title}\r\n{address}\r\n{category}", "Content", false);
                             AddLog($"{string.Format(tr.Diverted, PublishDate)}", "Date", false);
                             AddLog($"{string.Format(tr.ViewsCount, View)}", "View", false);
                             AddLog($"{string.Format(tr.SinglesCount, Peruses)}", "Detail", false);
@@ -221,7 +222,7 @@ namespace Obsalin
                             AddLog("");
 
                             Image img = null;
-                            if (IsLoadImages.Checked)
+                            if (load_images)
                             {
                                 AddLog(tr.PreparingImage, "Info");
                                 try { img = HttpHelper.LoadImage(src); } catch { }
@@ -232,7 +233,7 @@ namespace Obsalin
                                     lock (ListResult.Items)
                                     {
                                         // Checked again under the lock: the two workers both pass the check above before either counts.
-                                        if (Counter > int.Parse(LimitResults.Text.Trim())) return;
+                                        if (Counter > limit_results) return;
                                         ListResult.Items.Add(new Manina.Windows.Forms.ImageListViewItem(img == null ? null : (img.Clone() as Image))
                                         {
                                             Tag = new ListViewItems
@@ -243,7 +244,7 @@ namespace Obsalin
                                                 Title = title,
                                                 Description = "",
                                                 Content = time_ago,
-                                                Category = Category.Text,
+                                                Category = category,
                                                 PublishDate = PublishDate,
                                                 View = View,
                                                 Detail = Peruses,
@@ -265,7 +266,7 @@ namespace Obsalin
                                 }
                                 else
                                 {
-                                    Counter++;
+                                    lock (ListResult.Items) Counter++;
                                     AddLog(tr.DuplicatedListing);
                                 }
                                 if (PauseIf(number, "Picture", ListResult, img)) goto Next;
@@ -278,7 +279,7 @@ namespace Obsalin
                                 {
                                     lock (ListResult.Items)
                                     {
-                                        if (Counter > int.Parse(LimitResults.Text.Trim())) return;
+                                        if (Counter > limit_results) return;
                                         ListResult.Items.Add(new Manina.Windows.Forms.ImageListViewItem(null)
                                         {
                                             Tag = new ListViewItems
@@ -289,7 +290,7 @@ namespace Obsalin
                                                 Title = title,
                                                 Description = "",
                                                 Content = time_ago,
-                                                Category = Category.Text,
+                                                Category = category,
                                                 PublishDate = PublishDate,
                                                 View = View,
                                                 Detail = Peruses,
@@ -311,7 +312,7 @@ namespace Obsalin
                                 }
                                 else
                                 {
-                                    Counter++;
+                                    lock (ListResult.Items) Counter++;
                                     AddLog(tr.DuplicatedListing);
                                 }
                                 if (PauseIf(number, "Picture", ListResult, img)) goto Next;
@@ -407,10 +408,11 @@ namespace Obsalin
                     string HeadingPrice = Element.All.Filter(e => e.HasAttr("data-qa", "listingDetailsEditableHeadingLabel") || e.HasAttr("data-qa", "listingDetailsEditablePriceLabel")).FirstOrDefault().TextContent.Trim();
                     string addressLine2 = Element.All.Filter(e => e.HasAttr("data-qa", "adAddress") || e.HasAttr("data-qa", "adAddress")).FirstOrDefault().TextContent.Trim();
                     var title = Element.All.Filter(e => e.IsH1).FirstOrDefault().TextContent.Trim();
-                    var Description = tabgallery.TextContent.Trim();
+                    var Description = tabgallery == null ? "" : tabgallery.TextContent.Trim();
 
                     var otherinfo = Element.Filter(e => e.ClassName.Contains("css-tsoedd")).FirstOrDefault();
                     Dictionary<string, string> dicts = new Dictionary<string, string>();
+                    if (otherinfo != null)
                     foreach (var div in otherinfo.All.Filter(div => div.HasAttr("data-qa", "dimensionListItem")))
                     {
                         var dt = div.Filter(e => e.IsDt).FirstOrDefault();
@@ -434,7 +436,7 @@ namespace Obsalin
                         peruses = "";
                         view = "";
                         uniqueNum = data.listingId;
-                        editDate = dicts["Chỉnh sửa lần cuối vào"];
+                        editDate = dicts.ContainsKey("Chỉnh sửa lần cuối vào") ? dicts["Chỉnh sửa lần cuối vào"] : "";
                     }
                     else
                     {
@@ -517,19 +519,19 @@ namespace Obsalin
                                         View = view,
                                         Detail = peruses,
                                         Price = HeadingPrice,
-                                        LandPrice = dicts["Diện tích đất"],
-                                        LandSizeUnits = dicts["Đơn vị diện tích đất"],
-                                        BuiltPrice = dicts["Diện tích sàn"],
-                                        BuiltUnits = dicts["Đơn vị diện tích sàn"],
+                                        LandPrice = dicts.ContainsKey("Diện tích đất") ? dicts["Diện tích đất"] : "",
+                                        LandSizeUnits = dicts.ContainsKey("Đơn vị diện tích đất") ? dicts["Đơn vị diện tích đất"] : "",
+                                        BuiltPrice = dicts.ContainsKey("Diện tích sàn") ? dicts["Diện tích sàn"] : "",
+                                        BuiltUnits = dicts.ContainsKey("Đơn vị diện tích sàn") ? dicts["Đơn vị diện tích sàn"] : "",
                                         Bedroom = dicts.ContainsKey("Phòng ngủ") ? dicts["Phòng ngủ"].ForceToStringRegex("(\\d+(?:\\d+)*)") : "",
                                         Bathroom = dicts.ContainsKey("Phòng tắm") ? dicts["Phòng tắm"].ForceToStringRegex("(\\d+(?:\\d+)*)") : "",
                                         Toilet = dicts.ContainsKey("Nhà vệ sinh") ? dicts["Nhà vệ sinh"].ForceToStringRegex("(\\d+(?:\\d+)*)") : "",
-                                        AudienceType = dicts["Mục tiêu"],
-                                        Type = dicts["Loại"],
+                                        AudienceType = dicts.ContainsKey("Mục tiêu") ? dicts["Mục tiêu"] : "",
+                                        Type = dicts.ContainsKey("Loại") ? dicts["Loại"] : "",
                                         Agency = dealerType == "Agent" ? "" : dealerName,
                                         Author = dealerName,
                                         AuthorOrg = dealerType == "Agent" ? dealerName : "",
-                                        AuthorRole = dicts["Vai trò liên hệ"],
+                                        AuthorRole = dicts.ContainsKey("Vai trò liên hệ") ? dicts["Vai trò liên hệ"] : "",
                                         AuthorId = dealerId,
                                         ContactPhone = dealerPhone,
                                     }
@@ -571,19 +573,19 @@ namespace Obsalin
                                         View = view,
                                         Detail = peruses,
                                         Price = HeadingPrice,
-                                        LandPrice = dicts["Diện tích đất"],
-                                        LandSizeUnits = dicts["Đơn vị diện tích đất"],
-                                        BuiltPrice = dicts["Diện tích sàn"],
-                                        BuiltUnits = dicts["Đơn vị diện tích sàn"],
+                                        LandPrice = dicts.ContainsKey("Diện tích đất") ? dicts["Diện tích đất"] : "",
+                                        LandSizeUnits = dicts.ContainsKey("Đơn vị diện tích đất") ? dicts["Đơn vị diện tích đất"] : "",
+                                        BuiltPrice = dicts.ContainsKey("Diện tích sàn") ? dicts["Diện tích sàn"] : "",
+                                        BuiltUnits = dicts.ContainsKey("Đơn vị diện tích sàn") ? dicts["Đơn vị diện tích sàn"] : "",
                                         Bedroom = dicts.ContainsKey("Phòng ngủ") ? dicts["Phòng ngủ"].ForceToStringRegex("(\\d+(?:\\d+)*)") : "",
                                         Bathroom = dicts.ContainsKey("Phòng tắm") ? dicts["Phòng tắm"].ForceToStringRegex("(\\d+(?:\\d+)*)") : "",
                                         Toilet = dicts.ContainsKey("Nhà vệ sinh") ? dicts["Nhà vệ sinh"].ForceToStringRegex("(\\d+(?:\\d+)*)") : "",
-                                        AudienceType = dicts["Mục tiêu"],
-                                        Type = dicts["Loại"],
+                                        AudienceType = dicts.ContainsKey("Mục tiêu") ? dicts["Mục tiêu"] : "",
+                                        Type = dicts.ContainsKey("Loại") ? dicts["Loại"] : "",
                                         Agency = dealerType == "Agent" ? "" : dealerName,
                                         Author = dealerName,
                                         AuthorOrg = dealerType == "Agent" ? dealerName : "",
-                                        AuthorRole = dicts["Vai trò liên hệ"],
+                                        AuthorRole = dicts.ContainsKey("Vai trò liên hệ") ? dicts["Vai trò liên hệ"] : "",
                                         AuthorId = dealerId,
                                         ContactPhone = dealerPhone,
                                     }

@@ -35,7 +35,8 @@ namespace DothiNet.Tests
             $@"<div data-id='{id}'><img src='{picture}'><h2>{title}</h2><div data-qa='srp-core-cards-editable-price-label'>{price}</div>
             <div data-qa='srp-core-cards-container-info-wrap'><a data-qa='srp-core-cards-preview' href='listing/{id}.html'>more</a>
             <div class='flex items-center justify-start gap-x-0.5 text-color-subdued truncate css-1guryzr'>2 hours</div>
-            <div data-qa='srp-core-cards-address'>{address}</div><div data-qa='srp-core-cards-agent-name'>Ann</div></div></div>";
+            <div data-qa='srp-core-cards-address'>{address}</div><div data-qa='srp-core-cards-agent-name'>Ann</div></div>
+            <div class='flex items-center flex-shrink w-full css-bhpa2m'>LT 100 m2</div><div class='flex items-center flex-shrink w-full css-bhpa2m'>BLT 80 m2</div></div>";
 
         // A search-results page of three cards, the third a repeat of the first.
         static string ResultsPage(string name, bool pageViews)
@@ -73,8 +74,8 @@ namespace DothiNet.Tests
             var menu = Open(ResultsPage("results.html", true), "10", true);
             var items = Continue(menu.Tool).OrderBy(x => x.UniqueNum).ToArray();
             Assert.Equal(new[] { "101", "102" }, items.Select(x => x.UniqueNum));
-            Assert.Equal(new[] { "Red house", "2 ty", "1 Main St", new Uri(new Uri(Folder + "/"), "listing/101.html").AbsoluteUri, "2 hours" },
-                new[] { items[0].Title, items[0].Price, items[0].Address, items[0].Hyperlink, items[0].Content });
+            Assert.Equal(new[] { "Red house", "2 ty", "1 Main St", new Uri(new Uri(Folder + "/"), "listing/101.html").AbsoluteUri, "2 hours", "100 m2", "80 m2" },
+                new[] { items[0].Title, items[0].Price, items[0].Address, items[0].Hyperlink, items[0].Content, items[0].LandPrice, items[0].BuiltPrice });
             Assert.EndsWith("red.png", items[0].Pic1);
             Assert.All(menu.Tool.Result.Items, x => Assert.NotNull(x.Image));
             var logs = Logs(menu.Tool);
@@ -100,20 +101,26 @@ namespace DothiNet.Tests
         }
 
         [Fact]
-        public void ListingPageGivesOneItemWithTheListingsFields()
+        public void ListingPageGivesOneItemWithTheFieldsItHasAndAPageWithoutDimensionsGivesNone()
         {
             string Item(string name, string value) => $"<div data-qa='dimensionListItem'><dt>{name}</dt><dd>{value}</dd></div>";
             var fields = Item("Deviewte", "") + Item("Chỉnh sửa lần cuối vào", "on 2026-12-01") + Item("Mã tham khảo", "R-7") + Item("Diện tích đất", "100")
-                + Item("Đơn vị diện tích đất", "m2") + Item("Diện tích sàn", "80") + Item("Đơn vị diện tích sàn", "m2") + Item("Mục tiêu", "Sale")
+                + Item("Đơn vị diện tích đất", "m2") + Item("Mục tiêu", "Sale")
                 + Item("Loại", "Villa") + Item("Vai trò liên hệ", "Owner") + Item("Phòng ngủ", "3 rooms");
-            var url = Write("listing.html", $@"<html><body><div data-qa='listingDetails' data-page-views='{{""meta"":{{""listingId"":""555"",""propertyType"":""house"",""adtype"":""sale"",""category"":""c""}}}}'>
-                <h1>Garden villa</h1><div data-qa='listingDetailsEditablePriceLabel'>5 ty</div><div data-qa='adAddress'>9 River Rd</div>
-                <div data-test='qa-tab-gallery'>Quiet street</div><div class='css-tsoedd'>{fields}</div></div>
+            string Page(string name, string details) => Write(name, $@"<html><body><div data-qa='listingDetails' data-page-views='{{""meta"":{{""listingId"":""555"",""propertyType"":""house"",""adtype"":""sale"",""category"":""c""}}}}'>
+                <h1>Garden villa</h1><div data-qa='listingDetailsEditablePriceLabel'>5 ty</div><div data-qa='adAddress'>9 River Rd</div>{details}</div>
                 <div data-qa='mediaSliderButton' data-index='0'><img src='{Picture("villa.png", Color.Green)}'></div></body></html>");
+            var url = Page("listing.html", $"<div data-test='qa-tab-gallery'>Quiet street</div><div class='css-tsoedd'>{fields}</div>");
             var menu = Open(url, "10", false);
             var item = Assert.Single(Continue(menu.Tool));
-            Assert.Equal(new[] { "555", "Garden villa", "5 ty", "9 River Rd", "Quiet street", url, "sale", "2026-12-01", "R-7", "100", "80", "3", "Villa", "Owner" },
+            Assert.Equal(new[] { "555", "Garden villa", "5 ty", "9 River Rd", "Quiet street", url, "sale", "2026-12-01", "R-7", "100", "", "3", "Villa", "Owner" },
                 new[] { item.UniqueNum, item.Title, item.Price, item.AddressLine2, item.Description, item.Hyperlink, item.Category, item.TimeAgo, item.ReferenceID, item.LandPrice, item.BuiltPrice, item.Bedroom, item.Type, item.AuthorRole });
+            menu.Close();
+
+            // Without the dimensions, the page is not known as a listing: no item, and the summary ends the log.
+            menu = Open(Page("bare.html", ""), "10", false);
+            Assert.Empty(Continue(menu.Tool));
+            Assert.Equal($"{string.Format(Tr.Summary, 0)}.", Logs(menu.Tool).Last());
             menu.Close();
         }
     }
