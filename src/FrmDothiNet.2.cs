@@ -60,6 +60,7 @@ namespace Obsalin
                     if (business == null)
                     {
                         AddLog(SERT("", 1846226857), SERT("\uEEBB\uEE9C\uEE94\uEE9D", 947056370), true);
+                        RefreshRunState();
                         return;
                     }
                     step = 7;
@@ -141,7 +142,7 @@ namespace Obsalin
                                 State = 130,
                             };
                             Invoke(new Action(() => FrmMenu.AddRow(tabRes)));
-                            Session.LastUpdate = DateTime.Now;
+                            Session.LastUpdate = DateTime.UtcNow;
                             SaveSession(false);
                             FrmMenu.UpdateCount(Account, Result.Datas.Count.ToString());
                         }
@@ -160,7 +161,7 @@ namespace Obsalin
                 RefreshRunState();
                 timerSaveSetting.Enabled = false;
                 Session.LastProcess = SERT("", 1024637834);
-                Session.LastUpdate = DateTime.Now;
+                Session.LastUpdate = DateTime.UtcNow;
                 SaveSession(false);
                 step = 17;
                 int timeout = 10000;
@@ -179,6 +180,7 @@ namespace Obsalin
             catch (Exception e)
             {
                 AddLog(string.Format(SERT("ĬĎğįĎğĊĂćŋĘğĎěŋĐśĖŋőŋĐŚĖ", 453640555), step, e.Message), "ﺮﻣﺮﻧ", true);
+                RefreshRunState();
             }
         }
     }

@@ -24,33 +24,37 @@ namespace DothiNet.Tests
             return session;
         }
 
-        // The run opens the first target, then ends where GetDetail takes its hidden XPath; its catch logs that.
-        static void AssertRunReachedTheFirstTarget(FrmDothiNet tool, AppSession session)
+        // The run opens the first target, then ends where GetDetail takes its hidden XPath; its catch logs that
+        // and ends the run as Stop does.
+        static void AssertRunEndedAtTheFirstTarget(FrmDothiNet tool, AppSession session)
         {
             var log = Ui.Get<LogView>(tool, "Log");
             Ui.Pump(() => log.Datas.Any(x => x.Category == "ﺮﻣﺮﻧ"));
             Assert.Equal(session.Targets[0].Url, Ui.Get<BrowserView>(tool, "Browser").WebView.CoreWebView2.Source);
-            Assert.True(Ui.Get<ProgressBar>(tool, "Progres").Visible);
-            Assert.Equal(BaseConfig<FormTranslations>.Current.Stop, Ui.Get<Button>(tool, "BtnProses").Text);
+            Assert.False(Ui.Get<ProgressBar>(tool, "Progres").Visible);
+            Assert.Equal(BaseConfig<FormTranslations>.Current.Start, Ui.Get<Button>(tool, "BtnProses").Text);
+            Assert.Contains(Program.LoadSession(session.Code).Logs, x => x.Category == "ﺮﻣﺮﻧ");
         }
 
         [Fact]
-        public void StartRunsOverTheTargetsAndStopEnablesTheInputsAndSavesTheSession()
+        public void StartRunsOverTheTargetsAndAnErrorOrStopEnablesTheInputsAndSavesTheSession()
         {
             var session = WithTargets();
             var menu = Ui.Start(session);
             var inputs = new[] { "Category", "LimitResults", "BtnOtherOptions" }.Select(x => Ui.Get<Control>(menu.Tool, x)).ToArray();
             Ui.Click(menu.Tool, "BtnProses");
             Assert.All(inputs, x => Assert.False(x.Enabled));
-            AssertRunReachedTheFirstTarget(menu.Tool, session);
+            AssertRunEndedAtTheFirstTarget(menu.Tool, session);
+            Assert.All(inputs, x => Assert.True(x.Enabled));
 
+            Ui.Click(menu.Tool, "BtnProses");
+            Assert.Equal(BaseConfig<FormTranslations>.Current.Stop, Ui.Get<Button>(menu.Tool, "BtnProses").Text);
             Ui.Click(menu.Tool, "BtnProses");
             Assert.All(inputs, x => Assert.True(x.Enabled));
             Assert.False(Ui.Get<ProgressBar>(menu.Tool, "Progres").Visible);
             Assert.Equal(BaseConfig<FormTranslations>.Current.Start, Ui.Get<Button>(menu.Tool, "BtnProses").Text);
             var saved = Program.LoadSession(session.Code);
             Assert.Equal(2, saved.Targets.Count);
-            Assert.Contains(saved.Logs, x => x.Category == "ﺮﻣﺮﻧ");
             menu.Close();
         }
 
@@ -61,7 +65,7 @@ namespace DothiNet.Tests
             session.LastProcess = Obsalin.Properties.Resources.CommandStart;
             File.WriteAllText(Program.SessionFile(session.Code), JsonConvert.SerializeObject(session));
             var menu = Ui.Start(session.Code);
-            AssertRunReachedTheFirstTarget(menu.Tool, session);
+            AssertRunEndedAtTheFirstTarget(menu.Tool, session);
             menu.Close();
         }
 
