@@ -101,11 +101,12 @@ namespace Obsalin
                 Session.Config.IntervalDetailMin = Convert.ToInt32(IntervalDetailMin.Text);
                 Session.Config.IntervalDetailMax = Convert.ToInt32(IntervalDetailMax.Text);
                 Session.Config.FilterUrls = FilterUrls.Text;
-                Session.LastUpdate = DateTime.Now;
+                Session.LastUpdate = DateTime.UtcNow;
             }
             catch (Exception ex)
             {
                 App.Debug($"{line} - {ex.Message}", "잴잓잛잒");
+                DialogResult = DialogResult.None;
             }
         }
         private void FilterPhoneInitial_TextChanged(object sender, EventArgs e)

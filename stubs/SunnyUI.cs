@@ -9,10 +9,12 @@ namespace Sunny.UI
         public void ShowSuccessDialog(string message, bool showMask) => MessageBox.Show(this, message, Text);
     }
 
-    // A dialog with OK and Cancel buttons at the bottom that close it with that result.
+    // A dialog with OK and Cancel buttons at the bottom that close it with that result. OK's own handlers
+    // run first, and one that sets DialogResult to None keeps the dialog open (Mono closes a dialog as
+    // soon as a button gives it a result, before that button's handlers run).
     public class UIEditForm : UIForm
     {
-        protected UISymbolButton btnOK = new UISymbolButton { Text = "OK", DialogResult = DialogResult.OK };
+        protected UISymbolButton btnOK = new UISymbolButton { Text = "OK" };
         protected UISymbolButton btnCancel = new UISymbolButton { Text = "Cancel", DialogResult = DialogResult.Cancel };
 
         public UIEditForm()
@@ -22,6 +24,16 @@ namespace Sunny.UI
             Controls.Add(bar);
             AcceptButton = btnOK;
             CancelButton = btnCancel;
+            btnOK.Click += (s, e) => DialogResult = DialogResult.OK;
+        }
+
+        public new DialogResult DialogResult { get; set; }
+
+        // Added at load, after the dialog's own handlers.
+        protected override void OnLoad(System.EventArgs e)
+        {
+            base.OnLoad(e);
+            btnOK.Click += (s, ev) => base.DialogResult = DialogResult;
         }
     }
 

@@ -12,7 +12,7 @@ namespace DothiNet.Tests
         static void Set(Form dialog, string name, string text) => Ui.Get<Control>(dialog, name).Text = text;
 
         [Fact]
-        public void OtherOptionsSavesAcrossRunsResetsAndKeepsFieldsBeforeAnEmptyInterval()
+        public void OtherOptionsSavesAcrossRunsResetsAndStaysOpenOnAnEmptyInterval()
         {
             var session = Ui.NewSession();
             var menu = Ui.Start(session);
@@ -36,6 +36,7 @@ namespace DothiNet.Tests
 
             menu = Ui.Start(session.Code);
             string[] shown = null, reset = null;
+            var stayedOpen = false;
             Ui.WhenShown<FrmDothiNetSetting>(dialog =>
             {
                 shown = new[] { Text(dialog, "Username"), Text(dialog, "Password"), Text(dialog, "IntervalListMin"), Text(dialog, "IntervalDetailMax") };
@@ -44,17 +45,21 @@ namespace DothiNet.Tests
                 Set(dialog, "Username", "bob");
                 Set(dialog, "IntervalListMax", "");
                 Ui.Click(dialog, "btnOK");
+                stayedOpen = ((Form)dialog).DialogResult == DialogResult.None;
+                Set(dialog, "IntervalListMax", "7");
+                Ui.Click(dialog, "btnOK");
             });
             Ui.Click(menu.Tool, "BtnOtherOptions");
             menu.Close();
             Assert.Equal(new[] { "alice", "s3cret", "2", "9" }, shown);
+            Assert.True(stayedOpen);
             var defaults = new AppSettings();
             Assert.Equal(new[] { defaults.Username, "", defaults.IntervalListMin.ToString(), defaults.FilterUrls }, reset);
 
             var saved = Program.LoadSession(session.Code).Config;
             Assert.Equal("bob", saved.Username);
             Assert.Equal(defaults.IntervalListMin, saved.IntervalListMin);
-            Assert.Equal(9, saved.IntervalDetailMax);
+            Assert.Equal(7, saved.IntervalListMax);
         }
     }
 }
