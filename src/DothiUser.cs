@@ -2,7 +2,7 @@ namespace Obsalin
 {
     public class DothiUser
     {
-        public DothiUser data { get; set; }
+        public DothiUserData data { get; set; }
         public DothiUser()
         {
         }
