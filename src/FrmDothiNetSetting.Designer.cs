@@ -19,9 +19,9 @@ namespace Obsalin
                 new Control[] { LblFilterPhoneInitial = new UILabel { Text = "Phone initials" }, FilterPhoneInitial = new UITextBox() },
                 new Control[] { FilterPhoneInitialInfo = new UILabel { Width = 500, Height = 40 } },
                 new Control[] { LblInterval = new UILabel() },
-                new Control[] { LblIntervalList = new UILabel(), IntervalListMin = new UITextBox(), uiLabel11 = new UILabel(), IntervalListMax = new UITextBox(), LblSecond1 = new UILabel() },
-                new Control[] { LblIntervalNextPage = new UILabel(), IntervalNextPageMin = new UITextBox(), uiLabel7 = new UILabel(), IntervalNextPageMax = new UITextBox(), LblSecond2 = new UILabel() },
-                new Control[] { LblIntervalDetail = new UILabel(), IntervalDetailMin = new UITextBox(), uiLabel1 = new UILabel(), IntervalDetailMax = new UITextBox(), LblSecond3 = new UILabel() },
+                new Control[] { LblIntervalList = new UILabel(), IntervalListMin = new UITextBox(), LblDash1 = new UILabel(), IntervalListMax = new UITextBox(), LblSecond1 = new UILabel() },
+                new Control[] { LblIntervalNextPage = new UILabel(), IntervalNextPageMin = new UITextBox(), LblDash2 = new UILabel(), IntervalNextPageMax = new UITextBox(), LblSecond2 = new UILabel() },
+                new Control[] { LblIntervalDetail = new UILabel(), IntervalDetailMin = new UITextBox(), LblDash3 = new UILabel(), IntervalDetailMax = new UITextBox(), LblSecond3 = new UILabel() },
                 new Control[] { BtnReset = new UISymbolButton { Width = 150 } },
             };
             var options = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true };
@@ -30,7 +30,7 @@ namespace Obsalin
                 options.Controls.AddRange(row);
                 options.SetFlowBreak(row[row.Length - 1], true);
             }
-            foreach (var dash in new[] { uiLabel11, uiLabel7, uiLabel1 })
+            foreach (var dash in new[] { LblDash1, LblDash2, LblDash3 })
             {
                 dash.Text = "-";
                 dash.Width = 20;
@@ -43,10 +43,10 @@ namespace Obsalin
             TabFilters = new TabPage();
             TabFilters.Controls.Add(FilterUrls);
             TabFilters.Controls.Add(LblFilterUrls);
-            Tab1 = new UITabControl { Dock = DockStyle.Fill };
-            Tab1.TabPages.AddRange(new[] { TabOptions, TabFilters });
-            Controls.Add(Tab1);
-            Tab1.BringToFront();
+            Tabs = new UITabControl { Dock = DockStyle.Fill };
+            Tabs.TabPages.AddRange(new[] { TabOptions, TabFilters });
+            Controls.Add(Tabs);
+            Tabs.BringToFront();
             ClientSize = new System.Drawing.Size(560, 520);
             StartPosition = FormStartPosition.CenterParent;
             Load += FrmDothiNetSetting_Load;

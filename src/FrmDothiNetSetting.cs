@@ -1,4 +1,3 @@
-using Obsalin;
 using Sunny.UI;
 using System;
 using System.Collections.Generic;
@@ -9,9 +8,9 @@ namespace Obsalin
     public partial class FrmDothiNetSetting : UIEditForm
     {
         AppSession Session;
-        bool SdhInit = false;
+        bool Initialized = false;
         private System.ComponentModel.IContainer components = null;
-        private UITabControl Tab1;
+        private UITabControl Tabs;
         private TabPage TabOptions;
         private TabPage TabFilters;
         private UITextBox FilterUrls;
@@ -19,14 +18,14 @@ namespace Obsalin
         private UILabel LblSecond1;
         private UITextBox IntervalListMin;
         private UILabel LblIntervalList;
-        private UILabel uiLabel11;
+        private UILabel LblDash1;
         private UITextBox IntervalListMax;
-        private UILabel uiLabel7;
+        private UILabel LblDash2;
         private UITextBox IntervalNextPageMax;
         private UILabel LblSecond2;
         private UITextBox IntervalNextPageMin;
         private UILabel LblIntervalNextPage;
-        private UILabel uiLabel1;
+        private UILabel LblDash3;
         private UITextBox IntervalDetailMax;
         private UILabel LblSecond3;
         private UITextBox IntervalDetailMin;
@@ -57,12 +56,12 @@ namespace Obsalin
         private void PhoneFormat_SelectedIndexChanged(object sender, EventArgs e)
         {
             Session.Config.PhoneFormat = PhoneFormat.Text;
-            if (SdhInit) SetFilterPhoneInitial();
+            if (Initialized) SetFilterPhoneInitial();
         }
         private void FrmDothiNetSetting_Load(object sender, EventArgs e)
         {
             SetCfg(Session.Config);
-            SdhInit = true;
+            Initialized = true;
             SetFilterPhoneInitial();
         }
         private void BtnReset_Click(object sender, EventArgs e)
@@ -111,7 +110,7 @@ namespace Obsalin
         }
         private void FilterPhoneInitial_TextChanged(object sender, EventArgs e)
         {
-            if (SdhInit) SetFilterPhoneInitial();
+            if (Initialized) SetFilterPhoneInitial();
         }
         public void SetCfg(AppSettings cfg)
         {
