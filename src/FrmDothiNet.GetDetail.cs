@@ -94,26 +94,26 @@ namespace Obsalin
                     if (addressElement.Length > 0)
                     {
                         var html = await addressElement[0].EvaluateFunctionAsync<string>("(node) => node.innerText", addressElement[0]);
-                        var aTemp = Regex.Split(html, SERT("\uF073\uF005\uF004\uF075", 1015476264));
-                        if (aTemp.Length == 3)
+                        var parts = Regex.Split(html, SERT("\uF073\uF005\uF004\uF075", 1015476264));
+                        if (parts.Length == 3)
                         {
-                            lead.City = aTemp[2].Trim();
+                            lead.City = parts[2].Trim();
                             lead.Country = "";
                         }
-                        else if (aTemp.Length == 4)
+                        else if (parts.Length == 4)
                         {
-                            lead.City = aTemp[3].Trim();
+                            lead.City = parts[3].Trim();
                             lead.Country = "";
                         }
-                        else if (aTemp.Length == 2)
+                        else if (parts.Length == 2)
                         {
-                            lead.City = aTemp[1].Trim();
+                            lead.City = parts[1].Trim();
                             lead.Address = html;
                             lead.Country = "";
                         }
-                        else if (aTemp.Length == 1)
+                        else if (parts.Length == 1)
                         {
-                            lead.City = aTemp[0].Trim();
+                            lead.City = parts[0].Trim();
                             lead.Address = html;
                             lead.Country = SERT("ἦἙἕἄ\u1F1EἑἝ", 1071849328);
                         }

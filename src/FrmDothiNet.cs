@@ -123,13 +123,13 @@ namespace Obsalin
             AddLog(tr.PreparingImage, "Info");
 
             var Doc = CallBack_GetHTML.ParseHTML();
-            var arr = Doc.All.Filter(e => e.HasAttr("data-qa", "srp-cards")).FirstOrDefault();
-            var datas = arr?.Filter(e => e.HasAttr("data-page-views")).FirstOrDefault();
+            var cards = Doc.All.Filter(e => e.HasAttr("data-qa", "srp-cards")).FirstOrDefault();
+            var pageViews = cards?.Filter(e => e.HasAttr("data-page-views")).FirstOrDefault();
 
-            if (datas != null)
+            if (pageViews != null)
             {
 
-                var data = JsonConvert.DeserializeObject<Data>(datas.GetAttribute("data-page-views")).meta;
+                var data = JsonConvert.DeserializeObject<Data>(pageViews.GetAttribute("data-page-views")).meta;
                 ListResult.TotalResults = data.totalResultCount.ToString();
                 ListResult.TotalPage = data.pageCount.ToString();
                 ListResult.ItemPerPage = data.pageSize.ToString();
@@ -140,9 +140,9 @@ namespace Obsalin
                 ListResult.Category = data.adtype.ToString();
 
                 var images_after_adjust = Max(true, true, true, true);
-                var arrs = datas.All.Filter(e => e.HasAttr("data-qa", "srp-core-cards-container")).FirstOrDefault();
-                if (arrs == null) goto NextAction;
-                var items = arrs.Children.Where(div => div.HasAttr("data-id")).GroupBy(div => div.GetAttribute("data-id")).Select(group => group.First()).ToList();
+                var cardsContainer = pageViews.All.Filter(e => e.HasAttr("data-qa", "srp-core-cards-container")).FirstOrDefault();
+                if (cardsContainer == null) goto NextAction;
+                var items = cardsContainer.Children.Where(div => div.HasAttr("data-id")).GroupBy(div => div.GetAttribute("data-id")).Select(group => group.First()).ToList();
 
                 if (ListResult.CheckCancel()) return;
 
@@ -156,24 +156,23 @@ namespace Obsalin
                     {
                         try
                         {
-                            var atr = item.All.Filter(e => e.HasAttr("data-qa", "srp-core-cards-container-info-wrap")).FirstOrDefault();
-                            if (atr == null) goto Next;
-                            var atrbuttons = atr.Filter(e => e.ClassName.Contains("flex items-center justify-between css-3441wf")).FirstOrDefault();
-                            var atr_url = atr.All.Filter(e => e.HasAttr("data-qa", "srp-core-cards-preview")).FirstOrDefault();
-                            if (atr_url == null) goto Next;
+                            var info = item.All.Filter(e => e.HasAttr("data-qa", "srp-core-cards-container-info-wrap")).FirstOrDefault();
+                            if (info == null) goto Next;
+                            var link = info.All.Filter(e => e.HasAttr("data-qa", "srp-core-cards-preview")).FirstOrDefault();
+                            if (link == null) goto Next;
 
                             if (ListResult.CheckCancel()) return;
                             if (Counter > limit_results) return;
 
-                            var images = item.Filter(e => e.IsImage).FirstOrDefault();
-                            if (images == null) goto Next;
-                            var src = images.GetAttribute("src").Trim();
+                            var image = item.Filter(e => e.IsImage).FirstOrDefault();
+                            if (image == null) goto Next;
+                            var src = image.GetAttribute("src").Trim();
 
-                            if (ListResult.ContainsAll(src, atr_url.Href)) { AddLog($"{string.Format(tr.LoadedData, number, total_data)} {src}."); goto Next; }
+                            if (ListResult.ContainsAll(src, link.Href)) { AddLog($"{string.Format(tr.LoadedData, number, total_data)} {src}."); goto Next; }
 
-                            string time_ago = atr.Filter(e => e.ClassName.Contains("flex items-center justify-start gap-x-0.5 text-color-subdued truncate css-1guryzr")).FirstOrDefault().TextContent.Trim();
-                            string address = atr.Filter(e => e.HasAttr("data-qa", "srp-core-cards-address")).FirstOrDefault().TextContent.Trim();
-                            string name_author = atr.Filter(e => e.HasAttr("data-qa", "srp-core-cards-agent-name")).FirstOrDefault().TextContent.Trim();
+                            string time_ago = info.Filter(e => e.ClassName.Contains("flex items-center justify-start gap-x-0.5 text-color-subdued truncate css-1guryzr")).FirstOrDefault().TextContent.Trim();
+                            string address = info.Filter(e => e.HasAttr("data-qa", "srp-core-cards-address")).FirstOrDefault().TextContent.Trim();
+                            string name_author = info.Filter(e => e.HasAttr("data-qa", "srp-core-cards-agent-name")).FirstOrDefault().TextContent.Trim();
 
                             string HeadingPrice = item.All.Filter(e => e.HasAttr("data-qa", "srp-core-cards-editable-heading-label") || e.HasAttr("data-qa", "srp-core-cards-editable-price-label")).FirstOrDefault().TextContent.Trim();
                             var title = item.All.Filter(e => e.IsH2).FirstOrDefault().TextContent.Trim();
@@ -185,10 +184,10 @@ namespace Obsalin
                             string homeTypeArea = HomeTypeArea != null ? HomeTypeArea.TextContent.Trim() : "";
 
                             string landprice = ""; string builtprice = "";
-                            foreach (var fix in item.Filter(e => e.ClassName.Contains("flex items-center flex-shrink w-full css-bhpa2m")))
+                            foreach (var area in item.Filter(e => e.ClassName.Contains("flex items-center flex-shrink w-full css-bhpa2m")))
                             {
-                                if (fix.TextContent.Trim().Contains("LT") && !fix.TextContent.Contains("BLT")) landprice = fix.TextContent.Replace("LT", "").Trim();
-                                if (fix.TextContent.Trim().Contains("BLT")) builtprice = fix.TextContent.Replace("BLT", "").Trim();
+                                if (area.TextContent.Trim().Contains("LT") && !area.TextContent.Contains("BLT")) landprice = area.TextContent.Replace("LT", "").Trim();
+                                if (area.TextContent.Trim().Contains("BLT")) builtprice = area.TextContent.Replace("BLT", "").Trim();
                             }
 
                             var agency = item.Filter(e => e.HasAttr("data-qa", "srp-core-cards-agency-link")).FirstOrDefault();
@@ -210,7 +209,7 @@ namespace Obsalin
 
                             AddLog($"[{number}] - {UniqueNum}", "Id");
                             AddLog($"{src}", "Pic 1", false);
-                            AddLog($"{tr.Link} {atr_url.Href}", "Hyperlink", false);
+                            AddLog($"{tr.Link} {link.Href}", "Hyperlink", false);
                             AddLog($"{tr.Title} {title}", "Title", false);
                             AddLog($"{tr.Location} {address}");
                             AddLog($"{title}\r\n{address}\r\n{category}", "Description", false);
@@ -240,7 +239,7 @@ namespace Obsalin
                                             {
                                                 UniqueNum = UniqueNum,
                                                 Pic1 = src,
-                                                Hyperlink = atr_url.Href,
+                                                Hyperlink = link.Href,
                                                 Title = title,
                                                 Description = "",
                                                 Content = time_ago,
@@ -286,7 +285,7 @@ namespace Obsalin
                                             {
                                                 UniqueNum = UniqueNum,
                                                 Pic1 = src,
-                                                Hyperlink = atr_url.Href,
+                                                Hyperlink = link.Href,
                                                 Title = title,
                                                 Description = "",
                                                 Content = time_ago,
@@ -388,20 +387,20 @@ namespace Obsalin
 
                 if (ListResult.ContainsAll1(Doc.Url, data.listingId, data.propertyType, data.adtype, data.category)) goto NextAction;
 
-                var Images = Doc.All.Where(e => e.HasAttr("data-qa", "mediaSliderButton")).ToList();
+                var slides = Doc.All.Where(e => e.HasAttr("data-qa", "mediaSliderButton")).ToList();
 
                 string peruses, view, uniqueNum; var editDate = ""; var dealerProposerInfo = ""; var dealerPhone = ""; var dealerName = ""; var dealerId = ""; var dealerType = "";
-                var str_datas = Element.TextContent.Trim();
+                var content = Element.TextContent.Trim();
                 var images_after_adjust = Max(true, true, true, true);
                 var tabgallery = Element.Filter(e => e.HasAttr("data-test", "qa-tab-gallery")).FirstOrDefault();
-                foreach (var item in Images.GroupBy(div => div.GetAttribute("data-index")).Select(group => group.First()).ToList())
+                foreach (var item in slides.GroupBy(div => div.GetAttribute("data-index")).Select(group => group.First()).ToList())
                 {
                     if (ListResult.CheckCancel()) goto NextAction;
                     if (Counter > int.Parse(LimitResults.Text.Trim())) goto NextAction;
 
-                    var images = item.Filter(e => e.IsImage).FirstOrDefault();
-                    if (images == null) goto Next;
-                    var src = images.GetAttribute("src").Trim();
+                    var image = item.Filter(e => e.IsImage).FirstOrDefault();
+                    if (image == null) goto Next;
+                    var src = image.GetAttribute("src").Trim();
 
                     if (ListResult.ContainsAll(src, Doc.Url)) goto Next;
 
@@ -440,22 +439,22 @@ namespace Obsalin
                     }
                     else
                     {
-                        var ListScript = Doc.Scripts.ToList();
-                        var scrip = "";
-                        foreach (var scr in ListScript)
+                        var scripts = Doc.Scripts.ToList();
+                        var scriptText = "";
+                        foreach (var script in scripts)
                         {
-                            var innerhtml = scr.InnerHtml;
+                            var innerhtml = script.InnerHtml;
                             if (innerhtml.Contains(Module1.SERT("똵똶돊똶똷똲", 2138261798)))
                             {
-                                scrip = scr.InnerHtml;
+                                scriptText = script.InnerHtml;
                                 break;
                             }
                         }
-                        if (scrip.Trim() == "")
+                        if (scriptText.Trim() == "")
                         {
                             goto Next;
                         }
-                        var json = scrip.Split(new string[] { Module1.SERT("캨", -36060) }, StringSplitOptions.None)[1];
+                        var json = scriptText.Split(new string[] { Module1.SERT("캨", -36060) }, StringSplitOptions.None)[1];
                         var model = JsonConvert.DeserializeObject<Models>(json);
 
                         if (model == null) goto NextAction;
@@ -476,7 +475,7 @@ namespace Obsalin
                     AddLog($"{tr.Title} {title}", "Title");
                     AddLog($"{tr.Location} {addressLine2}");
                     AddLog($"{tr.Description} {Description}", "Description");
-                    AddLog($"{tr.Content} {str_datas}", "Content");
+                    AddLog($"{tr.Content} {content}", "Content");
                     AddLog($"{tr.Category} {data.adtype}", "Category");
                     AddLog($"{tr.Diverted} {(history == null ? "" : history.TextContent.Trim())}", "Date");
                     AddLog($"{tr.TimeAgo} {(editDate == "" ? "" : editDate)}", "TimeAgo");
@@ -510,7 +509,7 @@ namespace Obsalin
                                         Hyperlink = Doc.Url,
                                         Title = title,
                                         Description = Description,
-                                        Content = str_datas,
+                                        Content = content,
                                         Category = data.adtype,
                                         PublishDate = history == null ? "" : (history.TextContent.Trim().ForceToStringRegex("(\\d+(?:/\\d+)*)")),
                                         TimeAgo = editDate == "" ? "" : (editDate.ForceToStringRegex("(\\d+(?:-\\d+)*)")),
@@ -564,7 +563,7 @@ namespace Obsalin
                                         Hyperlink = Doc.Url,
                                         Title = title,
                                         Description = Description,
-                                        Content = str_datas,
+                                        Content = content,
                                         Category = data.adtype,
                                         PublishDate = history == null ? "" : (history.TextContent.Trim().ForceToStringRegex("(\\d+(?:/\\d+)*)")),
                                         TimeAgo = editDate == "" ? "" : (editDate.ForceToStringRegex("(\\d+(?:-\\d+)*)")),

@@ -164,9 +164,9 @@ namespace Obsalin
                     string prefix = PhoneFormat.Text.GetBetween("蹃", "葭");
                     if (string.IsNullOrEmpty(FilterPhoneInitial.Text) == false)
                     {
-                        var arr = FilterPhoneInitial.Text.Split("圗", StringSplitOptions.None);
+                        var initials = FilterPhoneInitial.Text.Split("圗", StringSplitOptions.None);
                         var lst = new List<string>();
-                        foreach (var item in arr)
+                        foreach (var item in initials)
                         {
                             lst.Add(prefix + item + "澃澃");
                         }
